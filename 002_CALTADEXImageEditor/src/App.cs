@@ -89,7 +89,7 @@ namespace CALTADEX.ImageEditor {
       dlg.Multiselect = false;
       if ( dlg.ShowDialog().GetValueOrDefault() ) {
         // Read in the background. Completion runs on the UI thread and only for a non-null result.
-        var name = Path.GetFileNameWithoutExtension( dlg.FileName );
+        var name = dlg.FileName;
         TLTask.run( () => ImageIO.read( dlg.FileName ) , null ).continue_on( TLTask.uiThread , ( ImageMemory mem ) => {
           if ( mem != null )
             completion( name , mem );

@@ -62,6 +62,13 @@ namespace CALTADEX.ImageEditor
             var zoomViewController = c.zoomMode.mode.viewController as DragSelectOverlayViewController;
 
             c.PropertyChanged += onPropertyChanged;
+            // A mode's shortcut key switches to it, except while typing or with a modifier held.
+            KeyDown += (_, e) =>
+            {
+                var m = c.modes.FirstOrDefault(i => i.shortcutKey == e.Key);
+                if (m != null && !c.empty && !(e.OriginalSource is TextBox) && Keyboard.Modifiers == ModifierKeys.None)
+                    c.mode = m;
+            };
             // A click doubles the scale about the point, a right click halves it, and a drag fits
             // the dragged rect.
             zoomViewController.didClick = (Point point) =>

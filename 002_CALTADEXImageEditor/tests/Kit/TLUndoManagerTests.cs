@@ -25,8 +25,9 @@ namespace CALTADEX.Kit.Tests {
       Assert.False( undo.canRedo );
       Assert.Equal( new[] { "b" , "a" , "b" , "c" } , restored );
 
-      // A mark after an undo drops the redo states.
+      // A mark after an undo drops the redo states; marking the current state again adds none.
       undo.undo();
+      undo.mark( "d" );
       undo.mark( "d" );
       Assert.False( undo.canRedo );
       undo.undo();

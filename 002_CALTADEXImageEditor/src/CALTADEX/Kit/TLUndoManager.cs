@@ -15,8 +15,11 @@ namespace CALTADEX.Kit {
       this._restore = restore;
     }
 
-    // Appends state after the current one, dropping the states that redo would reach.
+    // Appends state after the current one, dropping the states that redo would reach; the current
+    // state itself is not marked again.
     public void mark( T state ) {
+      if ( this._current >= 0 && EqualityComparer<T>.Default.Equals( this._states[ this._current ] , state ) )
+        return;
       this._current++;
       this._states.RemoveRange( this._current , this._states.Count - this._current );
       this._states.Add( state );
