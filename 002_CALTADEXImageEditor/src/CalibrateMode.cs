@@ -58,12 +58,22 @@ namespace CALTADEX.ImageEditor {
 
     public ObservableCollection<WedgeValue> WedgeValues { get; private set; }
 
+    /// <summary>
+    /// Adding, deleting or editing a value applies the wedge again.
+    /// </summary>
     public void AddWedgeValue() {
-      this.WedgeValues.Add( new WedgeValue( 0 ) );
+      this.WedgeValues.Add( this.watched( new WedgeValue( 0 ) ) );
+      this.applyAll();
     }
 
     public void DelWedgeValue( WedgeValue value ) {
       this.WedgeValues.Remove( value );
+      this.applyAll();
+    }
+
+    WedgeValue watched( WedgeValue value ) {
+      value.on( "Data" , this.applyAll );
+      return value;
     }
 
     /// <summary>
@@ -127,7 +137,7 @@ namespace CALTADEX.ImageEditor {
       var info = XmlFile.load<CalibrationInfo>( path );
       this.WedgeValues.Clear();
       foreach ( var v in info.wedge.values )
-        this.WedgeValues.Add( new WedgeValue( v ) );
+        this.WedgeValues.Add( this.watched( new WedgeValue( v ) ) );
       _wedge = info.wedge;
       _curveType = info.curveType;
       this.setLookupTable( info.lookupTable );
