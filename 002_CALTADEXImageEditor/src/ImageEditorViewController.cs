@@ -40,7 +40,7 @@ namespace CALTADEX.ImageEditor {
       this.mode = this.selectMode;
 
       // The rotate mode's angle is previewed live on the display image.
-      rotate.on( "angle" , () => this.showPreview( rotate.angle == 0 , new RotateMod( rotate.angle ) ) );
+      rotate.on( "angle" , () => this.showPreview( rotate.angle == 0 ? null : new RotateMod( rotate.angle ) ) );
     }
 
     public override FrameworkElement loadView() {
@@ -146,13 +146,14 @@ namespace CALTADEX.ImageEditor {
     }
 
     /// <summary>
-    /// Shows the processed image with the mods applied, without touching the recipe; identity
-    /// shows the plain processed image.
+    /// Shows the processed image with the given mods applied, without touching the recipe; null
+    /// stands for an identity mod, and with none left the plain processed image shows.
     /// </summary>
-    void showPreview( bool identity , params ImageModRecipe.ImageMod[] mods ) {
+    void showPreview( params ImageModRecipe.ImageMod[] mods ) {
       if ( this.processedImage == null )
         return;
-      this.displayImage = identity ? _processedDisplay : this.render( this.processedImage , mods );
+      var applied = mods.Where( m => m != null ).ToArray();
+      this.displayImage = applied.Length == 0 ? _processedDisplay : this.render( this.processedImage , applied );
       this.emit( "displayImage" );
     }
 
@@ -226,7 +227,7 @@ namespace CALTADEX.ImageEditor {
     }
 
     public void translateMode_didVisualiseTransform( TranslateMode mode , Sizei delta , double scale ) {
-      this.showPreview( delta.width == 0 && delta.height == 0 && scale == 1.0 , new TranslateMod( delta ) , new ScaleMod( scale ) );
+      this.showPreview( delta.width == 0 && delta.height == 0 ? null : new TranslateMod( delta ) , scale == 1.0 ? null : new ScaleMod( scale ) );
     }
 
     public void translageMode_matchImageToGuideImage( TranslateMode mode ) {
