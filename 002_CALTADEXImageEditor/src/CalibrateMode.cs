@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using CALTADEX.CalibrationKit;
@@ -15,10 +16,13 @@ namespace CALTADEX.ImageEditor {
   /// Measures a step wedge under its ROI, fits the known wedge values to the measured levels and
   /// hands the resulting lookup table to the delegate; saves and opens such calibrations.
   /// </summary>
-  public class CalibrateMode : IDelegator<CalibrateMode.Delegate>, IBMode {
+  public class CalibrateMode : IDelegator<CalibrateMode.Delegate>, IBMode, INotifyPropertyChanged {
     public interface Delegate {
       void calibrateMode_didApplyLookupTable( CalibrateMode mode , double[] lookupTable );
+      ImageMemory calibrateMode_imageWithoutLookupTable( CalibrateMode mode );
     }
+
+    public event PropertyChangedEventHandler PropertyChanged;
 
     ROIViewController _viewController;
     CalibrateSidebarViewController _sidebarViewController;
@@ -59,6 +63,13 @@ namespace CALTADEX.ImageEditor {
     public ObservableCollection<WedgeValue> WedgeValues { get; private set; }
 
     /// <summary>
+    /// The wedge of the table applied last, or null.
+    /// </summary>
+    public StepWedge wedge { get { return _wedge; } }
+
+    public double[] lookupTable { get { return _lookupTable; } }
+
+    /// <summary>
     /// Adding, deleting or editing a value applies the wedge again.
     /// </summary>
     public void AddWedgeValue() {
@@ -77,17 +88,14 @@ namespace CALTADEX.ImageEditor {
     }
 
     /// <summary>
-    /// Measures one band per valid value under the ROI and applies the fitted table; fewer than
-    /// two valid values do nothing.
+    /// Measures one band per valid value under the ROI in the image without the lookup table and
+    /// applies the fitted table; fewer than two valid values do nothing.
     /// </summary>
     public void applyAll() {
       var values = this.WedgeValues.Where( v => v.IsValid ).Select( v => v.Value ).ToArray();
       if ( values.Length < 2 )
         return;
-      // Dropping the applied table first gives back the unmodified image to measure.
-      if ( _lookupTable != null )
-        this.setLookupTable( null );
-      var mem = this.image.channelZero.imageMemory;
+      var mem = this.@delegate.calibrateMode_imageWithoutLookupTable( this );
       var roi = ( (ROIViewController)this.viewController ).roi;
       var n = values.Length;
       // Bands run left to right along a wide ROI, else top to bottom.
@@ -113,9 +121,13 @@ namespace CALTADEX.ImageEditor {
       return sum / count;
     }
 
+    /// <summary>
+    /// Hands the table to the delegate, then tells observers of lookupTable (the sidebar's plot).
+    /// </summary>
     void setLookupTable( double[] table ) {
       _lookupTable = table;
       this.toDelegate( d => d.calibrateMode_didApplyLookupTable( this , table ) );
+      PropertyChanged?.Invoke( this , new PropertyChangedEventArgs( "lookupTable" ) );
     }
 
     public void Save( string path ) {
@@ -131,12 +143,13 @@ namespace CALTADEX.ImageEditor {
     }
 
     /// <summary>
-    /// Restores the values of a saved calibration and applies its table.
+    /// Restores the values of a saved calibration and applies its table; one saved before a fit
+    /// has neither.
     /// </summary>
     public void Open( string path ) {
       var info = XmlFile.load<CalibrationInfo>( path );
       this.WedgeValues.Clear();
-      foreach ( var v in info.wedge.values )
+      foreach ( var v in info.wedge?.values ?? new double[ 0 ] )
         this.WedgeValues.Add( this.watched( new WedgeValue( v ) ) );
       _wedge = info.wedge;
       _curveType = info.curveType;

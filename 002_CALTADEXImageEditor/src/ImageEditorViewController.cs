@@ -120,6 +120,7 @@ namespace CALTADEX.ImageEditor {
         components = this.image.components.Select( i => {
           var ic = i.imageComponent;
           ic.imageMemory = baked[ i ];
+          ic.range = this.recipe.levels( i , ic.range );
           return new MultiplexedImageComponent() { imageComponent = ic , active = i.active };
         } ).ToArray()
       };
@@ -169,35 +170,32 @@ namespace CALTADEX.ImageEditor {
     /// <summary>
     /// Aims the mod at the image's active components.
     /// </summary>
-    ImageModRecipe.ImageMod[] targeted( ImageModRecipe.ImageMod m ) {
+    ImageModRecipe.ImageMod targeted( ImageModRecipe.ImageMod m ) {
       m.targetChannels = this.image.components.Where( i => i.active ).ToArray();
-      return new[] { m };
+      return m;
     }
 
     void appendMod( ImageModRecipe.ImageMod m ) {
-      this.setRecipe( this.recipe.recipe.Concat( this.targeted( m ) ) );
+      this.setRecipe( this.recipe.appended( this.targeted( m ) ) );
     }
 
     /// <summary>
-    /// Removes the mods of type T when the recipe holds one, else appends a new one.
+    /// Cancels the last mod when it is the same, else appends the new one.
     /// </summary>
-    void toggleMod<T>( Func<T> make ) where T : ImageModRecipe.ImageMod {
-      if ( this.recipe.recipe.OfType<T>().Any() )
-        this.setRecipe( this.recipe.recipe.Where( m => !( m is T ) ) );
-      else
-        this.appendMod( make() );
+    void toggleMod( ImageModRecipe.ImageMod m ) {
+      this.setRecipe( this.recipe.toggled( this.targeted( m ) ) );
     }
 
     public void mod_toggleInvert() {
-      this.toggleMod( () => new InvertMod() );
+      this.toggleMod( new InvertMod() );
     }
 
     public void mod_toggleFlipX() {
-      this.toggleMod( () => new FlipXMod() );
+      this.toggleMod( new FlipXMod() );
     }
 
     public void mod_toggleFlipY() {
-      this.toggleMod( () => new FlipYMod() );
+      this.toggleMod( new FlipYMod() );
     }
 
     public void mod_rotateClockwise() {
@@ -250,7 +248,11 @@ namespace CALTADEX.ImageEditor {
     /// </summary>
     public void calibrateMode_didApplyLookupTable( CalibrateMode mode , double[] lookupTable ) {
       var rest = this.recipe.recipe.Where( m => !( m is LookupTableMod ) );
-      this.setRecipe( lookupTable == null ? rest : rest.Concat( this.targeted( new LookupTableMod( lookupTable ) ) ) );
+      this.setRecipe( lookupTable == null ? rest : rest.Concat( new[] { this.targeted( new LookupTableMod( lookupTable ) ) } ) );
+    }
+
+    public ImageMemory calibrateMode_imageWithoutLookupTable( CalibrateMode mode ) {
+      return this.recipe.bakeWithout<LookupTableMod>( this.image.channelZero );
     }
 
     /// <summary>
@@ -280,6 +282,7 @@ namespace CALTADEX.ImageEditor {
     }
 
     public void incoporateImageComponents( MultiplexedImageComponent[] comps ) {
+      this.recipe.addTargetChannels( comps );
       this.image.components = this.image.components.Concat( comps ).ToArray();
       this.processImage( true );
       this.emit( "image" );
@@ -302,12 +305,12 @@ namespace CALTADEX.ImageEditor {
     }
 
     /// <summary>
-    /// Copies the levels by index into the image and the processed image and re-renders without
-    /// baking again.
+    /// Copies the levels by index into the processed image, and back through the mods into the
+    /// image, and re-renders without baking again.
     /// </summary>
     public void contrastView_didApplyNewValues( ContrastViewController cvc ) {
       for ( var i = 0 ; i < cvc.imageComponents.Length ; i++ ) {
-        this.image.components[ i ].imageComponent.range = cvc.imageComponents[ i ].range;
+        this.image.components[ i ].imageComponent.range = this.recipe.levels( this.image.components[ i ] , cvc.imageComponents[ i ].range , true );
         this.processedImage.components[ i ].imageComponent.range = cvc.imageComponents[ i ].range;
       }
       this.displayImage = _processedDisplay = this.render( this.processedImage );

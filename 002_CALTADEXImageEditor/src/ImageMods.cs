@@ -40,6 +40,14 @@ namespace CALTADEX.ImageEditor {
     public override ImageMemory mod( ImageMemory inputImage ) {
       return ModPixels.values( inputImage , v => (ushort)( 65535 - v ) );
     }
+
+    public override double level( double v ) {
+      return 65535 - v;
+    }
+
+    public override double unlevel( double v ) {
+      return 65535 - v;
+    }
   }
 
   /// <summary>
@@ -89,7 +97,7 @@ namespace CALTADEX.ImageEditor {
       this.delta = delta;
     }
 
-    readonly Sizei delta;
+    public readonly Sizei delta;
 
     public override ImageMemory mod( ImageMemory inputImage ) {
       return ModPixels.remap( inputImage , inputImage.Width , inputImage.Height , ( x , y ) => new Pointi( x - this.delta.width , y - this.delta.height ) );
@@ -150,7 +158,7 @@ namespace CALTADEX.ImageEditor {
   }
 
   /// <summary>
-  /// Every value v becomes table[v], rounded and clamped to 0..65535.
+  /// Every value v becomes table[v], rounded and clamped to 0..65535; so does a level.
   /// </summary>
   public sealed class LookupTableMod : ImageModRecipe.ImageMod {
     public LookupTableMod( double[] table ) {
@@ -160,7 +168,26 @@ namespace CALTADEX.ImageEditor {
     readonly double[] table;
 
     public override ImageMemory mod( ImageMemory inputImage ) {
-      return ModPixels.values( inputImage , v => (ushort)Math.Max( 0 , Math.Min( 65535 , Math.Round( this.table[ v ] ) ) ) );
+      return ModPixels.values( inputImage , v => (ushort)this.level( v ) );
+    }
+
+    public override double level( double v ) {
+      return clamped( this.table[ (int)clamped( v ) ] );
+    }
+
+    /// <summary>
+    /// The value whose level lies nearest to v.
+    /// </summary>
+    public override double unlevel( double v ) {
+      var best = 0;
+      for ( var i = 1 ; i < this.table.Length ; i++ )
+        if ( Math.Abs( this.level( i ) - v ) < Math.Abs( this.level( best ) - v ) )
+          best = i;
+      return best;
+    }
+
+    static double clamped( double v ) {
+      return Math.Max( 0 , Math.Min( 65535 , Math.Round( v ) ) );
     }
   }
 }

@@ -7,6 +7,7 @@ using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using Microsoft.Win32;
+using CALTADEX.Kit;
 
 namespace CALTADEX.ImageEditor
 {
@@ -21,6 +22,37 @@ public partial class CalibrateSidebarView : UserControl
 		// input, so it cannot be panned or zoomed.
 		plot.Controller = new PlotController();
 		plot.Controller.UnbindAll();
+		
+		// Each apply, Open and Clear redraws the plot.
+		c.mode.on("lookupTable", updatePlot);
+	}
+	
+	/// <summary>
+	/// The measured levels against the wedge values as points and the fitted curve over the
+	/// measured levels as a line; no model while nothing is applied.
+	/// </summary>
+	void updatePlot()
+	{
+		var wedge = c.mode.wedge;
+		var table = c.mode.lookupTable;
+		if(wedge == null || table == null)
+		{
+			plot.Model = null;
+			return;
+		}
+		var model = new PlotModel();
+		model.Axes.Add(new LinearAxis { Position = AxisPosition.Bottom, Title = "Level" });
+		model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = "Value" });
+		var curve = new LineSeries();
+		int lo = Math.Max(0, (int)wedge.levels.Min()), hi = (int)Math.Ceiling(wedge.levels.Max());
+		for(var level = lo; level <= hi; level += Math.Max(1, (hi - lo) / 100))
+			curve.Points.Add(new DataPoint(level, table[level]));
+		var points = new ScatterSeries();
+		for(var i = 0; i < wedge.levels.Length; i++)
+			points.Points.Add(new ScatterPoint(wedge.levels[i], wedge.values[i]));
+		model.Series.Add(curve);
+		model.Series.Add(points);
+		plot.Model = model;
 	}
 	public CalibrateSidebarViewController c { get; private set; }
 	

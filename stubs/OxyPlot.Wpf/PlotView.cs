@@ -7,9 +7,11 @@ using OxyPlot;
 
 namespace OxyPlot.Wpf {
   /// <summary>
-  /// An empty plot control that keeps the controller it is given; it draws nothing.
+  /// An empty plot control that keeps the controller and the model it is given; it draws nothing.
   /// </summary>
   public class PlotView : Control {
     public IPlotController Controller { get; set; }
+
+    public PlotModel Model { get; set; }
   }
 }

@@ -31,7 +31,8 @@ namespace CALTADEX.CalibrationKit.Tests
         }
 
         /// <summary>
-        /// A record saved as XML and loaded again keeps its wedge, curve type and table.
+        /// A record saved as XML and loaded again keeps its wedge, curve type and table; one written
+        /// before a fit loads with none.
         /// </summary>
         [Fact]
         public void xmlRoundTripKeepsTheCalibration()
@@ -53,6 +54,12 @@ namespace CALTADEX.CalibrationKit.Tests
                 Assert.Equal(wedge.levels, back.wedge.levels);
                 Assert.Equal(CurveType.Quadratic, back.curveType);
                 Assert.Equal(info.lookupTable, back.lookupTable);
+
+                XmlFile.save(new CalibrationInfo(), path);
+                var empty = XmlFile.load<CalibrationInfo>(path);
+                Assert.Null(empty.wedge);
+                Assert.Equal(CurveType.None, empty.curveType);
+                Assert.Null(empty.lookupTable);
             }
             finally
             {

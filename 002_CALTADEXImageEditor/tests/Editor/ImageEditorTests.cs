@@ -38,6 +38,54 @@ public class ImageEditorTests {
     Assert.Equal( new ushort[] { 0 , 3 , 2 } , recipe.bake( new[] { a } )[ a ].Pixels );
   }
 
+  static ImageModRecipe Recipe( MultiplexedImageComponent c , params ImageModRecipe.ImageMod[] mods ) {
+    foreach ( var m in mods )
+      m.targetChannels = new[] { c };
+    return new ImageModRecipe() { recipe = mods };
+  }
+
+  [Fact]
+  public void ToggleCancelsOnlyTheSameLastModAndTranslationsJoin() {
+    var a = Comp( "a" , Img( 3 , 2 , 1 , 2 , 3 , 4 , 5 , 6 ) , default( Colori ) , 0 , 1 );
+    var recipe = Recipe( a , new FlipXMod() , new QuarterTurnMod( true ) );
+    var flip = Recipe( a , new FlipXMod() ).recipe[ 0 ];
+    recipe.recipe = recipe.toggled( flip );
+    Assert.Equal( new ushort[] { 3 , 6 , 2 , 5 , 1 , 4 } , recipe.bake( new[] { a } )[ a ].Pixels );
+    recipe.recipe = recipe.toggled( Recipe( a , new FlipXMod() ).recipe[ 0 ] );
+    Assert.Equal( 2 , recipe.recipe.Length );
+
+    var row = Comp( "row" , Img( 5 , 1 , 1 , 2 , 3 , 4 , 5 ) , default( Colori ) , 0 , 1 );
+    var moves = Recipe( row );
+    foreach ( var dx in new[] { 2 , -2 } )
+      moves.recipe = moves.appended( Recipe( row , new TranslateMod( new Sizei( dx , 0 ) ) ).recipe[ 0 ] );
+    Assert.Equal( new ushort[] { 1 , 2 , 3 , 4 , 5 } , moves.bake( new[] { row } )[ row ].Pixels );
+  }
+
+  [Fact]
+  public void LevelsGoThroughValueModsAndBack() {
+    var a = Comp( "a" , Img( 1 , 1 , 0 ) , default( Colori ) , 1000 , 4000 );
+    var table = Enumerable.Range( 0 , 65536 ).Select( v => v * 2.0 ).ToArray();
+    var recipe = Recipe( a , new QuarterTurnMod( true ) , new InvertMod() );
+    var shown = recipe.levels( a , a.imageComponent.range );
+    Assert.Equal( new range_t() { min = 61535 , max = 64535 } , shown );
+    Assert.Equal( a.imageComponent.range , recipe.levels( a , shown , true ) );
+    recipe = Recipe( a , new LookupTableMod( table ) );
+    Assert.Equal( new range_t() { min = 2000 , max = 8000 } , recipe.levels( a , a.imageComponent.range ) );
+    Assert.Equal( new range_t() { min = 1500 , max = 3000 } , recipe.levels( a , new range_t() { min = 3000 , max = 6000 } , true ) );
+  }
+
+  [Fact]
+  public void AddedChannelsAreBakedByEarlierModsAndTablesCanBeLeftOut() {
+    var a = Comp( "a" , Img( 3 , 2 , 1 , 2 , 3 , 4 , 5 , 6 ) , default( Colori ) , 0 , 1 );
+    var b = Comp( "b" , Img( 3 , 2 , 1 , 2 , 3 , 4 , 5 , 6 ) , default( Colori ) , 0 , 1 );
+    var table = Enumerable.Repeat( 9.0 , 65536 ).ToArray();
+    var recipe = Recipe( a , new QuarterTurnMod( true ) , new LookupTableMod( table ) );
+    recipe.addTargetChannels( new[] { b } );
+    var turned = new ushort[] { 4 , 1 , 5 , 2 , 6 , 3 };
+    Assert.Equal( turned , recipe.bakeWithout<LookupTableMod>( b ).Pixels );
+    Assert.Equal( Enumerable.Repeat( (ushort)9 , 6 ) , recipe.bake( new[] { a , b } )[ b ].Pixels );
+  }
+
   [Fact]
   public void FlipsMirror() {
     var im = Img( 2 , 2 , 1 , 2 , 3 , 4 );

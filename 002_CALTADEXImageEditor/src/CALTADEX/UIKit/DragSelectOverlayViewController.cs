@@ -14,6 +14,7 @@ namespace CALTADEX.UIKit {
     public Action<Rect> didDragRect;
 
     Rectangle _box;
+    double _scale = 1;
 
     public override FrameworkElement loadView() {
       var v = new Canvas { Background = Brushes.Transparent };
@@ -44,8 +45,8 @@ namespace CALTADEX.UIKit {
         start = null;
         v.ReleaseMouseCapture();
         _box.Visibility = Visibility.Collapsed;
-        // A drag of under 3 px either way counts as a click.
-        if ( r.Width < 3 && r.Height < 3 )
+        // A drag of under 3 screen pixels either way counts as a click.
+        if ( r.Width * _scale < 3 && r.Height * _scale < 3 )
           this.didClick?.Invoke( p );
         else
           this.didDragRect?.Invoke( r );
@@ -55,9 +56,10 @@ namespace CALTADEX.UIKit {
     }
 
     /// <summary>
-    /// Keeps the dashed line one screen pixel wide at any zoom.
+    /// Keeps the dashed line one screen pixel wide at any zoom, and the scale for telling clicks.
     /// </summary>
     public void TLScrollView_viewportDidMoveToPosition( Rect visibleArea , double scale ) {
+      _scale = scale;
       if ( _box != null )
         _box.StrokeThickness = 1 / scale;
     }
