@@ -168,7 +168,7 @@ namespace CALTADEX.ImageEditor {
     readonly double[] table;
 
     public override ImageMemory mod( ImageMemory inputImage ) {
-      return ModPixels.values( inputImage , v => (ushort)this.level( v ) );
+      return ModPixels.values( inputImage , v => (ushort)clamped( this.table[ v ] ) );
     }
 
     public override double level( double v ) {
@@ -180,9 +180,14 @@ namespace CALTADEX.ImageEditor {
     /// </summary>
     public override double unlevel( double v ) {
       var best = 0;
-      for ( var i = 1 ; i < this.table.Length ; i++ )
-        if ( Math.Abs( this.level( i ) - v ) < Math.Abs( this.level( best ) - v ) )
+      var bestDistance = double.MaxValue;
+      for ( var i = 0 ; i < this.table.Length ; i++ ) {
+        var distance = Math.Abs( clamped( this.table[ i ] ) - v );
+        if ( distance < bestDistance ) {
           best = i;
+          bestDistance = distance;
+        }
+      }
       return best;
     }
 
