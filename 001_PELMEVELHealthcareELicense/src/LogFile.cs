@@ -31,6 +31,7 @@ namespace PELMEVEL.Healthcare.ELicense
         static private string mLogDirectory = FormatDirPath(@"C:\Temp\SyriRioLog\Logs\");
         static private bool mShowMethod = true;
         static private string mLogFileName = null;
+        static private readonly object mLogLock = new object();
 
 
         static LogFile()
@@ -72,11 +73,11 @@ namespace PELMEVEL.Healthcare.ELicense
                     DoMLogDebug = false;
                 }
 
-                // The date part reads DateTime.Now three times; across midnight the pieces can
-                // come from different days.
-                string timeStamp =  DateToString(System.DateTime.Now.Year) +
-                                    DateToString(System.DateTime.Now.Month) +
-                                    DateToString(System.DateTime.Now.Day);
+                // The date part reads the clock once, so all its pieces come from the same day.
+                DateTime now = System.DateTime.Now;
+                string timeStamp =  DateToString(now.Year) +
+                                    DateToString(now.Month) +
+                                    DateToString(now.Day);
 
                 SetLogFileName(mAppName + " " + timeStamp + ".log");
             }
@@ -105,9 +106,10 @@ namespace PELMEVEL.Healthcare.ELicense
         {
             set
             {
-                string timeStamp = DateToString(System.DateTime.Now.Year) +
-                                    DateToString(System.DateTime.Now.Month) +
-                                    DateToString(System.DateTime.Now.Day);
+                DateTime now = System.DateTime.Now;
+                string timeStamp = DateToString(now.Year) +
+                                    DateToString(now.Month) +
+                                    DateToString(now.Day);
 
                 SetLogFileName(value + " " + timeStamp + ".log");
             }
@@ -206,6 +208,8 @@ namespace PELMEVEL.Healthcare.ELicense
             }
 
 
+            // One message at a time: threads share the header state and the file.
+            lock (mLogLock)
             try
             {
                 string threadName = Thread.CurrentThread.Name;
@@ -229,12 +233,14 @@ namespace PELMEVEL.Healthcare.ELicense
                 string timeSignalString = "";
                 if (mShowDateAndTime)
                 {
-                    string timeString = DateToString(System.DateTime.Now.Hour) +
-                                               DateToString(System.DateTime.Now.Minute) +
-                                               DateToString(System.DateTime.Now.Second);
-                    timeSignalString = DateToString(System.DateTime.Now.Year) +
-                                               DateToString(System.DateTime.Now.Month) +
-                                               DateToString(System.DateTime.Now.Day) + " " + timeString + ": ";
+                    // The clock is read once, so date and time come from the same moment.
+                    DateTime now = System.DateTime.Now;
+                    string timeString = DateToString(now.Hour) +
+                                               DateToString(now.Minute) +
+                                               DateToString(now.Second);
+                    timeSignalString = DateToString(now.Year) +
+                                               DateToString(now.Month) +
+                                               DateToString(now.Day) + " " + timeString + ": ";
                 }
 
                 string returnCallingString = "";

@@ -247,7 +247,7 @@ namespace CALTADEX.ImageEditor {
           ( (FSDS)c.dataSource )._sourceImageFilename = referenceFile;
         } else {
           var d = new FSDS( defaults , referenceFile );
-          var imageBillController = new ImageEditorViewController( defaults ) {
+          var imageBillController = new ImageEditorViewController( defaults.sub( "imageEditor" ) ) {
             dataSource = d ,
             image = image
           };

@@ -33,8 +33,8 @@ namespace CALTADEX.UIKit
 
         void renderImage()
         {
-            // imageComponents must not be null here.
-            var comps = imageComponents.Select(i => i.imageComponent).ToArray();
+            // A null collection renders like an empty one.
+            var comps = (imageComponents ?? Enumerable.Empty<MultiplexedImageComponent>()).Select(i => i.imageComponent).ToArray();
 
             if (comps.Length > 0)
             {
