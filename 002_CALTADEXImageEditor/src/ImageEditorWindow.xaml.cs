@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Windows.Media;
 using CALTADEX.ImageKit;
 using CALTADEX.Kit;
@@ -14,7 +13,7 @@ using CALTADEX.UIKit;
 
 namespace CALTADEX.ImageEditor
 {
-    public partial class ImageEditorWindow : Window, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+    public partial class ImageEditorWindow : Window, INotifyPropertyChanged
     {
         FrameworkElement _imageViewContent;
 
