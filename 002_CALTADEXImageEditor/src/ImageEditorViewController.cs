@@ -220,7 +220,7 @@ namespace CALTADEX.ImageEditor {
         this.appendMod( new ScaleMod( scale ) );
     }
 
-    public void translateMode_didResetTranform( TranslateMode mode ) {
+    public void translateMode_didResetTransform( TranslateMode mode ) {
       this.setRecipe( this.recipe.recipe.Where( m => !( m is TranslateMod || m is ScaleMod ) ) );
     }
 
@@ -228,7 +228,7 @@ namespace CALTADEX.ImageEditor {
       this.showPreview( delta.width == 0 && delta.height == 0 ? null : new TranslateMod( delta ) , scale == 1.0 ? null : new ScaleMod( scale ) );
     }
 
-    public void translageMode_matchImageToGuideImage( TranslateMode mode ) {
+    public void translateMode_matchImageToGuideImage( TranslateMode mode ) {
       if ( this.guideImage != null )
         this.appendMod( new ScaleMod( (double)this.guideImage.PixelWidth / this.processedImage.width ) );
     }
@@ -281,7 +281,7 @@ namespace CALTADEX.ImageEditor {
       this.emit( "displayImageOpacity" );
     }
 
-    public void incoporateImageComponents( MultiplexedImageComponent[] comps ) {
+    public void incorporateImageComponents( MultiplexedImageComponent[] comps ) {
       this.recipe.addTargetChannels( comps );
       this.image.components = this.image.components.Concat( comps ).ToArray();
       this.processImage( true );

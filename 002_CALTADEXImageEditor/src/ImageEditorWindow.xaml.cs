@@ -216,12 +216,12 @@ namespace CALTADEX.ImageEditor
                 if (c.empty)
                 {
                     c.image = img;
-                    c.incoporateImageComponents(components);
+                    c.incorporateImageComponents(components);
                 }
                 else
                 {
                     var mainVc = new ImageEditorViewController(c.defaults) {dataSource = c.dataSource, image = img};
-                    mainVc.incoporateImageComponents(components);
+                    mainVc.incorporateImageComponents(components);
                     TLViewControllerPresenter.present(mainVc, null, null);
                 }
             });
@@ -320,7 +320,7 @@ namespace CALTADEX.ImageEditor
                     comp.imageComponent = ic;
                 }
 
-                c.incoporateImageComponents(components);
+                c.incorporateImageComponents(components);
             });
         }
 

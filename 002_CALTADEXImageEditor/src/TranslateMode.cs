@@ -13,9 +13,9 @@ namespace CALTADEX.ImageEditor {
     public interface Delegate {
       void translateMode_didApplyTranslation(TranslateMode mode, Sizei delta);
       void translateMode_didApplyScale(TranslateMode mode, double scale);
-      void translateMode_didResetTranform(TranslateMode mode);
+      void translateMode_didResetTransform(TranslateMode mode);
       void translateMode_didVisualiseTransform(TranslateMode mode, Sizei delta, double scale);
-      void translageMode_matchImageToGuideImage(TranslateMode mode);
+      void translateMode_matchImageToGuideImage(TranslateMode mode);
     }
 
     TranslateModeImageViewController _viewController;
@@ -190,7 +190,7 @@ namespace CALTADEX.ImageEditor {
     }
 
     public void sendResetMessage() {
-      this.toDelegate( d => d.translateMode_didResetTranform( this ) );
+      this.toDelegate( d => d.translateMode_didResetTransform( this ) );
     }
 
     public void applyInflightChanges() {

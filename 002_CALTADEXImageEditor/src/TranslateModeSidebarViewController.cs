@@ -107,7 +107,7 @@ namespace CALTADEX.ImageEditor {
       c.trans.toDelegate( d => d.translateMode_didApplyScale( this.c.trans , (double)c.trans.curw / (double)c.trans.image.width ) );
     }
     void onApplyGuideImageSize( object sender , System.Windows.RoutedEventArgs e ) {
-      c.trans.toDelegate( d => d.translageMode_matchImageToGuideImage( this.c.trans ) );
+      c.trans.toDelegate( d => d.translateMode_matchImageToGuideImage( this.c.trans ) );
     }
   }
 
