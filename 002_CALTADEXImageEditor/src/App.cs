@@ -118,12 +118,12 @@ namespace CALTADEX.ImageEditor {
     /// <summary>
     /// The index picks a default colour cyclically, for example index 4 gives Magenta.
     /// </summary>
-    static imageComponent_t componentForFile(Int32 color, String f) {
+    static imageComponent_t componentForFile(Int32 colorIndex, String f) {
       var mem = ImageIO.read( f );
       return new imageComponent_t() {
         imageMemory = mem ,
         name = Path.GetFileNameWithoutExtension( f ) ,
-        colorSpectrum = colorSpectrum_t.simple( defaultColors[ color++ % defaultColors.Length ].Colori() ) ,
+        colorSpectrum = colorSpectrum_t.simple( defaultColors[ colorIndex % defaultColors.Length ].Colori() ) ,
         range = HistogramAnalysis.autoLevels( mem )
       };
     }
@@ -146,7 +146,7 @@ namespace CALTADEX.ImageEditor {
               // A combined image has no source file, so Save asks for a location.
               this._sourceImageFilename = null;
 
-              var comps = fileNames.Where( w => w != fileNames[ 0 ] ).ToArray().Select( ( f , fi ) => new MultiplexedImageComponent() {
+              var comps = fileNames.Where( w => w != fileNames[ 0 ] ).Select( ( f , fi ) => new MultiplexedImageComponent() {
                 imageComponent = componentForFile( fi , f )
               } ).ToArray();
               completion( name , image , comps );
@@ -225,7 +225,7 @@ namespace CALTADEX.ImageEditor {
           } ).ToArray()
         };
 
-        var referenceFile = null as string;
+        string referenceFile = null;
         // Only a single-file drop is remembered as the source. A multi-file drop asks for a
         // location on save.
         if ( files.Length == 1 )

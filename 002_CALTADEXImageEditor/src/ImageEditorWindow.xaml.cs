@@ -209,7 +209,7 @@ namespace CALTADEX.ImageEditor
                 foreach (var comp in components)
                 {
                     var ic = comp.imageComponent;
-                    ic.colorSpectrum = colorSpectrum_t.simple(MultiplexedImageLoader.defCols[mi ++ % 3]);
+                    ic.colorSpectrum = colorSpectrum_t.simple(MultiplexedImageLoader.defCols[mi ++ % MultiplexedImageLoader.defCols.Length]);
                     comp.imageComponent = ic;
                 }
 
@@ -316,7 +316,7 @@ namespace CALTADEX.ImageEditor
                 foreach (var comp in components)
                 {
                     var ic = comp.imageComponent;
-                    ic.colorSpectrum = colorSpectrum_t.simple(MultiplexedImageLoader.defCols[mi ++ % 3]);
+                    ic.colorSpectrum = colorSpectrum_t.simple(MultiplexedImageLoader.defCols[mi ++ % MultiplexedImageLoader.defCols.Length]);
                     comp.imageComponent = ic;
                 }
 

@@ -119,7 +119,7 @@ namespace CALTADEX.ImageEditor {
       set {
         // Width drives height through the aspect ratio, and the result is truncated. For example,
         // 400x300 with curw 200 gives ratio 1.333 and curh 150. An image must be set.
-        var a = (double)image.width / (double)image.height;
+        var a = (double)image.width / image.height;
         _curw = value;
         _curh = (int)( _curw / a );
         this.emit( "curw" , "curh" );
@@ -129,7 +129,7 @@ namespace CALTADEX.ImageEditor {
     public int curh {
       get { return _curh; }
       set {
-        var a = (double)image.width / (double)image.height;
+        var a = (double)image.width / image.height;
         _curh = value;
         _curw = (int)( _curh * a );
         this.emit( "curw" , "curh" );

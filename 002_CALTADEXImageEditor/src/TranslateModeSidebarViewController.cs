@@ -73,10 +73,9 @@ namespace CALTADEX.ImageEditor {
     /// change notifications.
     /// </summary>
     void canNudgeExecute( object sender , CanExecuteRoutedEventArgs e ) {
-      var p = true;
-      if ( p != c.enabled )
-        c.enabled = p;
-      e.CanExecute = p;
+      if ( !c.enabled )
+        c.enabled = true;
+      e.CanExecute = true;
     }
 
     void onNudgeExecuted( object sender , ExecutedRoutedEventArgs e ) {
@@ -104,7 +103,7 @@ namespace CALTADEX.ImageEditor {
     void onApplySize( object sender , System.Windows.RoutedEventArgs e ) {
       // The scale is the typed width over the image width, for example 200/400 = 0.5. Height
       // follows from the aspect ratio.
-      c.trans.toDelegate( d => d.translateMode_didApplyScale( this.c.trans , (double)c.trans.curw / (double)c.trans.image.width ) );
+      c.trans.toDelegate( d => d.translateMode_didApplyScale( this.c.trans , (double)c.trans.curw / c.trans.image.width ) );
     }
     void onApplyGuideImageSize( object sender , System.Windows.RoutedEventArgs e ) {
       c.trans.toDelegate( d => d.translateMode_matchImageToGuideImage( this.c.trans ) );
