@@ -249,13 +249,13 @@ namespace PELMEVEL.Healthcare.ELicense
                 // Skips this method's own frame so depth 1 names the direct caller of Out; depths
                 // 2 and 3 step further up the stack.
                 int stackDeep = mLogDeep + 1;
-                int MaxMethods = 4;
+                int maxMethods = 4;
                 string tabs = "";
 
                 // With depth 3 the grand-caller is printed first, then the code falls through to
                 // the depth-2 block; it is printed only when it differs from the last one written,
                 // so repeated calls from the same place add no header lines.
-                if (stackDeep == MaxMethods)
+                if (stackDeep == maxMethods)
                 {
                     string theMethodName3 = GetTheMethodName(stackDeep);
                     if (!mStackString3.Equals(theMethodName3) && !theMethodName3.Equals(""))
@@ -266,7 +266,7 @@ namespace PELMEVEL.Healthcare.ELicense
                     stackDeep--;
                 }
 
-                if (stackDeep == MaxMethods - 1)
+                if (stackDeep == maxMethods - 1)
                 {
                     string theMethodName2 = GetTheMethodName(stackDeep);
 
@@ -333,13 +333,13 @@ namespace PELMEVEL.Healthcare.ELicense
                 return String.Empty;
             }
 
-            StackTrace StackTrace = new StackTrace(true);
+            StackTrace stackTrace = new StackTrace(true);
             string callingFile;
             try
             {
                 // A frame index past the stack end makes GetFrame return null, so the exception
                 // branch labels it as an assembly without source.
-                callingFile = StackTrace.GetFrame(stackDeep).GetFileName();
+                callingFile = stackTrace.GetFrame(stackDeep).GetFileName();
             }
             catch
             {
@@ -382,7 +382,7 @@ namespace PELMEVEL.Healthcare.ELicense
             //
             try
             {
-                string method = StackTrace.GetFrame(stackDeep).GetMethod().Name;
+                string method = stackTrace.GetFrame(stackDeep).GetMethod().Name;
 
                 if (method.Equals(".ctor"))
                 {
@@ -390,7 +390,7 @@ namespace PELMEVEL.Healthcare.ELicense
                 }
 
                 // The line number is 0 when no symbol file is available for the frame.
-                finalString = callingFile + "." + method + "(" + StackTrace.GetFrame(stackDeep).GetFileLineNumber() + ")";
+                finalString = callingFile + "." + method + "(" + stackTrace.GetFrame(stackDeep).GetFileLineNumber() + ")";
             }
             catch
             {
